@@ -67,12 +67,10 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public string tag => gameObject.tag;
 
-        public T GetComponent<T>() => gameObject.GetComponent<T>();
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
-                if (t.GetComponent<T>() is T found) return found;
+                if (t.gameObject.GetComponent<T>() is T found) return found;
             return default;
         }
     }
