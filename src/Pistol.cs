@@ -91,6 +91,8 @@ public class Pistol : GenericWeapon
         }
         // Snaps to the exact target, because the lerp loop stops before time reaches 1.
         trail.transform.position = target;
+        // A miss has no surface, so it gets no impact and no decal.
+        if (raycastHit.collider == null) yield break;
         GameObject particle = _particleCollisionPool.GetObject(trail.transform);
         GameObject decal = _decalPool.GetObject(trail.transform);
 

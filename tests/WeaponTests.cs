@@ -61,7 +61,14 @@ public class WeaponTests
         Assert.Equal(new[] { "sound: ENEMY_HIT", "sound: PISTOL_SHOT", "" }, _console.ToString().Split(Environment.NewLine));
         Frames(70);
         // The decal went onto the hit collider and back to its pool, which hands it out again.
-        Assert.Equal("Body", _range.DecalPool.GetObject(_range.Camera).transform.parent.tag);
+        GameObject decal = _range.DecalPool.GetObject(_range.Camera);
+        Assert.Equal("Body", decal.transform.parent.tag);
+        // A miss leaves no decal in mid-air.
+        _range.DecalPool.ReturnObject(decal);
+        Look(0, 1.6f, -3);
+        Fire("pistol");
+        Frames(30);
+        Assert.False(decal.activeSelf);
     }
 
     [Fact]
