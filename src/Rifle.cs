@@ -54,11 +54,11 @@ public class Rifle : GenericWeapon
 
     void HipShoot()
     {
-        var x = FieldOfView();
+        var hitPoint = FieldOfView();
 
         tempLine.gameObject.SetActive(true);
         tempLine.SetPosition(0, _shootPoint.position);
-        tempLine.SetPosition(1, x);
+        tempLine.SetPosition(1, hitPoint);
 
         // Cancels the pending tracer turn-off, so rapid shots keep the line visible for 0.2 s
         // after the last one.
