@@ -119,7 +119,7 @@ public class Rifle : GenericWeapon
         }
         // With no target, the tracer ends at _hipsRange ahead with a random world-space X/Y
         // offset.
-        return _pointOfShoot.transform.position + _pointOfShoot.forward * _hipsRange + new Vector3(UnityEngine.Random.Range(-_rayX, _rayX), UnityEngine.Random.Range(-_rayY, _rayY), 0);
+        return _pointOfShoot.position + _pointOfShoot.forward * _hipsRange + new Vector3(UnityEngine.Random.Range(-_rayX, _rayX), UnityEngine.Random.Range(-_rayY, _rayY), 0);
     }
 
     void DisableADS(params object[] parameters)
